@@ -4,15 +4,14 @@ using System.Collections.Generic;
 using Rhino;
 using Rhino.Geometry;
 using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.Commands;
 using Rhino.DocObjects;
 
 namespace DorsaRex
 {
     /// <summary>
-    /// Reshapes the bow by swinging the bowline's first control point to a new angle, then pulls
-    /// every hull curve's start onto that point and refits them to the designer's input curves.
+    /// Reshapes the bow by swinging the bowline's second control point, the bow foot, about the
+    /// first to a new angle, then pulls every hull curve's start onto that point and refits them to
+    /// the designer's input curves.
     /// </summary>
     class BowAngle
     {
@@ -62,9 +61,9 @@ namespace DorsaRex
             // line and bowline.
             p_t_firstCP = MoveFirstCPs();
 
-            m_ESbowline.CP1.X = p_t_firstCP.X;
-            m_ESbowline.CP1.Y = p_t_firstCP.Y;
-            m_ESbowline.CP1.Z = p_t_firstCP.Z;
+            m_ESbowline.CP2.X = p_t_firstCP.X;
+            m_ESbowline.CP2.Y = p_t_firstCP.Y;
+            m_ESbowline.CP2.Z = p_t_firstCP.Z;
 
 
             SimilarityEvaluation SE_outchinecurve = new SimilarityEvaluation(m_ESoutChineLine, OCL_InpCurve);

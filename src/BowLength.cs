@@ -3,8 +3,6 @@ using System;
 using Rhino;
 using Rhino.Geometry;
 using Rhino.Input;
-using Rhino.Input.Custom;
-using Rhino.Commands;
 
 namespace DorsaRex
 {

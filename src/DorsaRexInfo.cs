@@ -8,8 +8,6 @@ using Rhino.Geometry;
 
 using Grasshopper;
 using Grasshopper.Kernel;
-using Grasshopper.Kernel.Data;
-using Grasshopper.Kernel.Types;
 
 namespace DorsaRex
 {

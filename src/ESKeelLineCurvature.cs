@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Rhino.Commands;
 using Rhino.Input;
-using Rhino.Input.Custom;
 using Rhino.Geometry;
 using Rhino.DocObjects;
 

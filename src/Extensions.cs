@@ -60,11 +60,11 @@ namespace DorsaRex
             // Every curve moves by the same vector, so their relative placement is kept and the
             // group's box ends up centred on the origin.
             for (int i = 0; i < curves.Count; i++)
-                curves[i].Transform(Rhino.Geometry.Transform.Translation(-bb.Center));
+                curves[i].Transform(Rhino.Geometry.Transform.Translation((Vector3d)(-bb.Center)));
 
             // The centring step is added to the output last, so replaying the list in order
             // reproduces the whole placement for other geometry.
-            transformations.Add(Rhino.Geometry.Transform.Translation(-bb.Center));
+            transformations.Add(Rhino.Geometry.Transform.Translation((Vector3d)(-bb.Center)));
         }
 
         public static void TransfomPoints(this List<Rhino.Geometry.Point3d> pts, List<Rhino.Geometry.Transform> transformations = null)
@@ -96,7 +96,7 @@ namespace DorsaRex
                 {
                     // pts[i] returns a copy of the struct, so transforming it does not write back
                     // into the list.
-                    pts[i].Transform(Rhino.Geometry.Transform.Translation(-bb.Center));
+                    pts[i].Transform(Rhino.Geometry.Transform.Translation((Vector3d)(-bb.Center)));
                 }
             }
         }
@@ -142,7 +142,7 @@ namespace DorsaRex
 
             var offset = (bb.Max - bb.Min) / 2;
             for (int i = 0; i < breps.Count; i++)
-                breps[i].Transform(Rhino.Geometry.Transform.Translation(-bb.Center));
+                breps[i].Transform(Rhino.Geometry.Transform.Translation((Vector3d)(-bb.Center)));
         }
 
         /// <summary>

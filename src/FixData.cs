@@ -134,7 +134,7 @@ namespace DorsaRex
                 }
                 File.AppendAllText(path, "Output\n");
             }
-            File.AppendAllText(path, (idx + 1) + ",");
+            File.AppendAllText(path, idx + ",");
             for (int i = 0; i < CurvePoints.Count; i++)
             {
                 for (int j = 0; j < 3; j++)

@@ -81,7 +81,7 @@ namespace DorsaRex
     /// <summary>
     /// Moves every curve endpoint onto the plane through the origin tilted by m_amount degrees. It
     /// then searches CP2 and CP3 of each curve to best match the matching reference curvature. The
-    /// ref curves are taken as the working fields, so the callers' objects are changed in place.
+    /// ref curves are copied into the working fields, and each gets back its best candidate.
     /// The method always returns true.
     /// </summary>
     public bool apply(ref BzrCrv ESdeckLine, ref BzrCrv ESmirrordeckline, ref BzrCrv ESstation1curve1,
@@ -324,9 +324,8 @@ namespace DorsaRex
           {
             compare_ENERGY_VAL_DL = ENERGY_VAL_DL;
 
-            // This copies a reference to the working curve, not a snapshot. If BzrCrv is a class,
-            // later iterations keep mutating the returned object, so the final control points are
-            // those of the last candidate tried, not the best one.
+            // BzrCrv is a struct, so this copies the best candidate so far. Later iterations move
+            // only the working curves.
             ESdeckLine = m_ESdeckLine;
             ESmirrordeckline = m_ESmirrorDeckline;
           }

@@ -93,8 +93,8 @@ namespace DorsaRex
                         if (energy > maxEnergy)
                         {
                             maxEnergy = energy;
-                            // This stores a reference to m_LinetoOPT, which later iterations keep
-                            // moving, rather than a snapshot of the best shape.
+                            // BzrCrv is a struct, so this keeps a copy of the best candidate.
+                            // Later iterations move only m_LinetoOPT.
                             OPTCrv = this.m_LinetoOPT;
                         }
                     }
