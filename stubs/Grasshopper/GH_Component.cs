@@ -30,17 +30,15 @@ namespace Grasshopper.Kernel
     {
         public string Name { get; }
         public string NickName { get; }
-        public string Description { get; }
         public Type Type { get; }
         public GH_ParamAccess Access { get; }
         public bool Optional { get; set; }
         public List<object> Values { get; } = new List<object>();
 
-        public GH_Param(string name, string nickname, string description, Type type, GH_ParamAccess access)
+        public GH_Param(string name, string nickname, Type type, GH_ParamAccess access)
         {
             Name = name;
             NickName = nickname;
-            Description = description;
             Type = type;
             Access = access;
         }
@@ -63,9 +61,6 @@ namespace Grasshopper.Kernel
 
         public string Name { get; }
         public string NickName { get; }
-        public string Description { get; }
-        public string Category { get; }
-        public string SubCategory { get; }
         public List<GH_Param> Inputs { get; } = new List<GH_Param>();
         public List<GH_Param> Outputs { get; } = new List<GH_Param>();
         public IReadOnlyList<KeyValuePair<GH_RuntimeMessageLevel, string>> RuntimeMessages => m_messages;
@@ -74,9 +69,6 @@ namespace Grasshopper.Kernel
         {
             Name = name;
             NickName = nickname;
-            Description = description;
-            Category = category;
-            SubCategory = subCategory;
             RegisterInputParams(new GH_InputParamManager(Inputs));
             RegisterOutputParams(new GH_OutputParamManager(Outputs));
         }
@@ -172,7 +164,7 @@ namespace Grasshopper.Kernel
 
             protected int Add(string name, string nickname, string description, Type type, GH_ParamAccess access)
             {
-                m_params.Add(new GH_Param(name, nickname, description, type, access));
+                m_params.Add(new GH_Param(name, nickname, type, access));
                 return m_params.Count - 1;
             }
         }
