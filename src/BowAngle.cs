@@ -110,7 +110,7 @@ namespace DorsaRex
             m_ESkeelThickness.CP1.Y = p_t_firstCP.Y;
             m_ESkeelThickness.CP1.Z = p_t_firstCP.Z;
 
-            ESkeelThickness = SE_keelcurve.OptimizeInnerCPofCurve(m_ESkeelThickness, m_ESkeelThickness.CP1.Z,
+            ESkeelThickness = SE_keelThicknesscurve.OptimizeInnerCPofCurve(m_ESkeelThickness, m_ESkeelThickness.CP1.Z,
                     m_ESkeelThickness.CP4.Z, 15, "Z");
 
             ESmirrorKeelThickness = My.CreateMirrorCur(ESkeelThickness, ESmirrorKeelThickness);

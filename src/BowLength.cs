@@ -74,7 +74,7 @@ namespace DorsaRex
 
             ESkeelLine = SE_KeelSECcurve.OptimizeInnerCPofCurve(m_ESkeelLine, m_ESkeelLine.CP1.Z,
                     m_ESkeelLine.CP4.Z, 15, "Z");
-            ESkeelThickness = SE_KeelSECcurve.OptimizeInnerCPofCurve(m_ESkeelThickness, m_ESkeelThickness.CP1.Z,
+            ESkeelThickness = SE_KeelTHKcurve.OptimizeInnerCPofCurve(m_ESkeelThickness, m_ESkeelThickness.CP1.Z,
                     m_ESkeelThickness.CP4.Z, 15, "Z");
             ESmirrorKeelThickness = My.CreateMirrorCur(ESkeelThickness, ESmirrorKeelThickness);
             // The bowline itself is not refitted. Only its CP2 was moved.

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.Serialization;
@@ -69,13 +70,14 @@ namespace DorsaRex
             pManager.AddBooleanParameter("Manual", "Manuel", "M", GH_ParamAccess.item);
             pManager.AddBooleanParameter("Generate", "Gen", " ", GH_ParamAccess.item);
             pManager.AddIntegerParameter("Size", "Size", " ", GH_ParamAccess.item);
-            // The only input that is not optional. It is read only when Generate and Size are both
-            // supplied.
+            // Read only when Generate and Size are both supplied; without it the data set grows to
+            // one row.
             pManager.AddIntegerParameter("MaxDataSize", "Max Size", "Max Dataset Size", GH_ParamAccess.item);
             pManager[0].Optional = true;
             pManager[1].Optional = true;
             pManager[2].Optional = true;
             pManager[3].Optional = true;
+            pManager[4].Optional = true;
         }
 
         protected override void RegisterOutputParams(GH_Component.GH_OutputParamManager pManager)
@@ -142,7 +144,7 @@ namespace DorsaRex
             {
                 if (draw) Set(parameters, ref crvlist, ref ptlist, ref SizeList, ref Breplist, true);
             }
-            else if (DA.GetData(2, ref GrP1) && GrP1 && !DA.GetData(3, ref Size))
+            else if (DA.GetData(2, ref GrP1) && GrP1 && (!DA.GetData(3, ref Size) || Size < 1))
             {
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Remark, "This method generate Random model. Set sample size to save and generate multiple new models");
                 divisions = Generator(rand, LB, UB, 1);
@@ -243,15 +245,14 @@ namespace DorsaRex
 
 
         /// <summary>
-        /// Picks the candidate whose energy is lowest, where energy is the reciprocal of a shape
-        /// distance, so the lowest energy is the candidate farthest from the stored models.
-        /// minEnergy starts at 2.0, so a candidate counts only if its energy is below 2 (distance
-        /// above 0.5). If none is, index 0 is returned. NewModels must not be empty.
+        /// Picks the candidate whose energy is lowest, where energy sums the reciprocals of its
+        /// shape distances, so the lowest energy is the candidate farthest from the stored models.
+        /// NewModels must not be empty.
         /// </summary>
         public static List<Point3d> EnergyMin(List<List<Point3d>> NewModels, List<List<Point3d>> ExistingModels, List<double> Ranges, out int selectedInd)
         {
             selectedInd = 0;
-            double minEnergy = 2.0;
+            double minEnergy = double.MaxValue;
 
             for (int i = 0; i < NewModels.Count; i++)
             {
@@ -267,9 +268,9 @@ namespace DorsaRex
         }
 
         /// <summary>
-        /// Returns 1 / ShapeDistance against the last entry of ExistingModels, because each pass
-        /// overwrites energy rather than adding to it. With no existing models the result is 0. A
-        /// distance of 0 gives positive infinity under double division, not an exception.
+        /// Returns the sum of 1 / ShapeDistance over every entry of ExistingModels. With no existing
+        /// models the result is 0. A distance of 0 gives positive infinity under double division,
+        /// not an exception.
         /// </summary>
         public static double ComputeEnergy(List<Point3d> SelectedModel, List<List<Point3d>> ExistingModels, List<double> Ranges)
         {
@@ -278,7 +279,7 @@ namespace DorsaRex
             {
                 double shapeDistance = ShapeDistance(SelectedModel, ExistingModels[i], Ranges);
                 shapeDistance = 1 / shapeDistance;
-                energy = shapeDistance;
+                energy += shapeDistance;
             }
             return energy;
         }
@@ -370,9 +371,9 @@ namespace DorsaRex
                     // The last coordinate has no trailing comma, so a row has 1 + 3 × points
                     // fields. Header rows carry an extra "Output" column that data rows lack.
                     if (i == CurvePoints.Count - 1 && j == 2)
-                        File.AppendAllText(path, CurvePoints[i][j].ToString());
+                        File.AppendAllText(path, CurvePoints[i][j].ToString(CultureInfo.InvariantCulture));
                     else
-                        File.AppendAllText(path, CurvePoints[i][j].ToString() + ",");
+                        File.AppendAllText(path, CurvePoints[i][j].ToString(CultureInfo.InvariantCulture) + ",");
                 }
             }
             File.AppendAllText(path, "\n");
@@ -408,9 +409,9 @@ namespace DorsaRex
                 // The comma is dropped after index Parameters.Count - 1, which falls on the last
                 // header only when Parameters has exactly 10 values.
                 if (i == Parameters.Count - 1)
-                    File.AppendAllText(path, Parameters[i].ToString());
+                    File.AppendAllText(path, Parameters[i].ToString(CultureInfo.InvariantCulture));
                 else
-                    File.AppendAllText(path, Parameters[i].ToString() + ",");
+                    File.AppendAllText(path, Parameters[i].ToString(CultureInfo.InvariantCulture) + ",");
             }
             File.AppendAllText(path, "\n");
         }
@@ -437,9 +438,9 @@ namespace DorsaRex
                     for (int j = 1; j < partitions.Length - 2; j += 3)
                     {
                         loadedPoints.Add(new Point3d(
-                        Convert.ToDouble(partitions[j]),
-                        Convert.ToDouble(partitions[j + 1]),
-                        Convert.ToDouble(partitions[j + 2])));
+                        Convert.ToDouble(partitions[j], CultureInfo.InvariantCulture),
+                        Convert.ToDouble(partitions[j + 1], CultureInfo.InvariantCulture),
+                        Convert.ToDouble(partitions[j + 2], CultureInfo.InvariantCulture)));
                     }
                     CurvePoints.Add(loadedPoints);
                 }
@@ -464,7 +465,7 @@ namespace DorsaRex
 
                 for (int j = 1; j < partitions.Length - 2; j++)
                 {
-                    loadedParams.Add(Convert.ToDouble(partitions[j]));
+                    loadedParams.Add(Convert.ToDouble(partitions[j], CultureInfo.InvariantCulture));
                 }
                 parameters.Add(loadedParams);
             }
@@ -621,17 +622,17 @@ namespace DorsaRex
                 OperatorName[14] = 1;
 
             // LIST2
-            if (VAL_CHINE_PS_S1 > 0 && (VAL_CHINE_PS_S1 > 2 && VAL_CHINE_PS_S1 < 2))
+            if (VAL_CHINE_PS_S1 > 0 && (VAL_CHINE_PS_S1 > 2 || VAL_CHINE_PS_S1 < 2))
             {
                 OperatorName[21] = 1;
                 ParaValues[13] = VAL_CHINE_PS_S1;
             }
-            if (VAL_CHINE_PS_S2 > 0 && (VAL_CHINE_PS_S2 > 2 && VAL_CHINE_PS_S2 < 2))
+            if (VAL_CHINE_PS_S2 > 0 && (VAL_CHINE_PS_S2 > 2 || VAL_CHINE_PS_S2 < 2))
             {
                 OperatorName[22] = 1;
                 ParaValues[14] = VAL_CHINE_PS_S2;
             }
-            if (VAL_CHINE_PS_S3 > 0 && (VAL_CHINE_PS_S3 > 1.5 && VAL_CHINE_PS_S3 < 1.5))
+            if (VAL_CHINE_PS_S3 > 0 && (VAL_CHINE_PS_S3 > 1.5 || VAL_CHINE_PS_S3 < 1.5))
             {
                 OperatorName[23] = 1;
                 ParaValues[15] = VAL_CHINE_PS_S3;

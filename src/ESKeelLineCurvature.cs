@@ -31,7 +31,8 @@ namespace DorsaRex
         /// <summary>
         /// curvature is the starting minimum radius. The first loop grows stepsize while the radius
         /// is below m_amount, and the second loop shrinks it while the radius is above. Returns
-        /// false if CP2 would rise past CP1.Z, and true otherwise.
+        /// false, with the curves as they came, if a growing step brings no gain in radius, false
+        /// if CP2 would rise past CP1.Z, and true otherwise.
         /// </summary>
         public bool ApplyCurvature(ref BzrCrv ESkeelLine, ref BzrCrv ESkeelThickness, ref BzrCrv ESmirrorKeelThickness, double curvature)
         {
@@ -74,8 +75,8 @@ namespace DorsaRex
 
                 curvature = My.computeMinRadius(nc);
 
-                // The curves are restored only when a pass does not raise the radius above the
-                // best value seen so far.
+                // When a pass does not raise the radius above the best value seen so far, the
+                // curves are restored and the search ends.
                 if (curvature > maxCurvature)
                 {
                     maxCurvature = curvature;
@@ -85,6 +86,7 @@ namespace DorsaRex
                     ESkeelLine = oldKeelLine;
                     ESkeelThickness = oldKeelThickness;
                     ESmirrorKeelThickness = oldmirrorKeelThickness;
+                    return false;
                 }              
 
             }
@@ -133,7 +135,7 @@ namespace DorsaRex
 
             Plane plane = new Plane(p3, v3);
 
-            Point3d intersection_point = new Point3d();
+            Point3d intersection_point = m_ESkeelLine.CP2;
             IntersectLinePlane.LinePlaneIntersection(p2, l2, plane, ref intersection_point);
 
             m_ESkeelLine.CP2.X = intersection_point.X;
@@ -162,7 +164,7 @@ namespace DorsaRex
 
             Plane plane = new Plane(p3, v3);
 
-            Point3d intersection_point = new Point3d();
+            Point3d intersection_point = m_ESkeelLine.CP3;
             IntersectLinePlane.LinePlaneIntersection(p2, l2, plane, ref intersection_point);
 
             m_ESkeelLine.CP3.X = intersection_point.X;

@@ -41,8 +41,8 @@ namespace DorsaRex
 
         /// <summary>
         /// The curvature argument is the curve's current minimum radius and picks the loop that
-        /// runs first. Returns false only when the downward pass carries the CP2 plane back past
-        /// its starting Y.
+        /// runs first. Returns false, with the curves as they came, when a rising step brings no
+        /// gain in radius, and false when the downward pass carries the CP2 plane above Y = 0.
         /// </summary>
         public bool ApplyCurS1C1(ref BzrCrv ESstation1curve1, 
                                  ref BzrCrv ESstation1curve2, 
@@ -93,7 +93,7 @@ namespace DorsaRex
                 MoveThirdCPs();
 
                 // The ref arguments are refreshed each step so the caller sees the latest control
-                // points, even when a later step returns early.
+                // points.
                 ESstation1curve1 = this.m_ESstation1curve1;
                 ESstation1curve2 = this.m_ESstation1curve2;
                 ESmirrorstation1curve1 = this.m_ESmirrorstation1curve1;
@@ -105,12 +105,15 @@ namespace DorsaRex
                 Crvstation = My.SetCurve(ESstation1curve1);
                 curvature = My.computeMinRadius(Crvstation);
                 // curvature_temp3 records the best radius so far. If a step gives no gain, the
-                // snapshots are put back in the fields, but the loop keeps running.
+                // snapshots are put back and the search ends.
                 if (curvature - curvature_temp3 > 0) curvature_temp3 = curvature;
                 else
                 {
                     this.m_ESstation1curve1 = ESstation1curve1_temp1;
                     this.m_ESmirrorstation1curve1 = ESstation1curve1_temp2;
+                    ESstation1curve1 = ESstation1curve1_temp1;
+                    ESmirrorstation1curve1 = ESstation1curve1_temp2;
+                    return false;
                 }
             }
             // Downward pass: stepsize shrinks back toward zero and below it, so the planes return
@@ -149,7 +152,7 @@ namespace DorsaRex
             Point3d Direction1 = new Point3d(Math.Cos(SCangleBw_CP1CP2 * 0.017453292519), Math.Sin(SCangleBw_CP1CP2 * 0.017453292519), 0);
             Point3d Origin1 = new Point3d(0.0, DistCP2Yaxis - stepsize, DistCP2Zaxis);
             Vector3d vector31 = new Vector3d(0.0, 1.0, 0.0);
-            Point3d interPoint3d = default;
+            Point3d interPoint3d = m_ESstation1curve1.CP2;
 
             Point3d P1 = new Point3d(m_ESstation1curve1.CP1.X, m_ESstation1curve1.CP1.Y, m_ESstation1curve1.CP1.Z);
             // A point 100 units along the ray defines the line. The intersection routine is given
@@ -168,7 +171,7 @@ namespace DorsaRex
             // The mirror curve's plane uses the main curve's Y and Z anchors, so both move to the
             // same Y plane.
             Point3d Origin1_m1 = new Point3d(0.0, DistCP2Yaxis - stepsize, DistCP2Zaxis);
-            Point3d interPoint3d_m1 = default;
+            Point3d interPoint3d_m1 = m_ESmirrorstation1curve1.CP2;
 
             Point3d P1_m1 = new Point3d(m_ESmirrorstation1curve1.CP1.X, m_ESmirrorstation1curve1.CP1.Y, m_ESmirrorstation1curve1.CP1.Z);
             Point3d P2_m1 = new Point3d(m_ESmirrorstation1curve1.CP1.X + Direction1_m1.X * 100, m_ESmirrorstation1curve1.CP1.Y + Direction1_m1.Y * 100, m_ESmirrorstation1curve1.CP1.Z + Direction1_m1.Z * 100);
@@ -190,7 +193,7 @@ namespace DorsaRex
             Point3d Direction2 = new Point3d(Math.Cos(SCangleBw_CP3CP4 * 0.017453292519), Math.Sin(SCangleBw_CP3CP4 * 0.017453292519), 0);
             Point3d Origin2 = new Point3d(0.0, DistCP3Yaxis + stepsize, DistCP3Zaxis);
             Vector3d vector32 = new Vector3d(0.0, 1.0, 0.0);
-            Point3d interPoint3d1 = default;
+            Point3d interPoint3d1 = m_ESstation1curve1.CP3;
 
             Point3d P3 = new Point3d(m_ESstation1curve1.CP4.X, m_ESstation1curve1.CP4.Y, m_ESstation1curve1.CP4.Z);
             Point3d P4 = new Point3d(m_ESstation1curve1.CP4.X + Direction2.X * 100, m_ESstation1curve1.CP4.Y + Direction2.Y * 100, m_ESstation1curve1.CP4.Z + Direction2.Z * 100);
@@ -204,7 +207,7 @@ namespace DorsaRex
 
             Point3d Direction2_m1 = new Point3d(Math.Cos(SCangleBw_CP3CP4_mirror * 0.017453292519), Math.Sin(SCangleBw_CP3CP4_mirror * 0.017453292519), 0);
             Point3d Origin2_m1 = new Point3d(0.0, DistCP3Yaxis + stepsize, DistCP3Zaxis);
-            Point3d interPoint3d1_m1 = default;
+            Point3d interPoint3d1_m1 = m_ESmirrorstation1curve1.CP3;
 
             Point3d P3_m1 = new Point3d(m_ESmirrorstation1curve1.CP4.X, m_ESmirrorstation1curve1.CP4.Y, m_ESmirrorstation1curve1.CP4.Z);
             Point3d P4_m1 = new Point3d(m_ESmirrorstation1curve1.CP4.X + Direction2_m1.X * 100, m_ESmirrorstation1curve1.CP4.Y + Direction2_m1.Y * 100, m_ESmirrorstation1curve1.CP4.Z + Direction2_m1.Z * 100);

@@ -47,7 +47,7 @@ namespace DorsaRex
             this.m_ESstation1curve2 = ESstation1curve2;
             this.m_ESmirrorstation1curve2 = ESmirrorstation1curve2;
 
-            // These fields are put back if the radius stops growing.
+            // These curves are put back if the radius stops growing.
             BzrCrv ESstation1curve2_temp1 = this.m_ESstation1curve2;
             BzrCrv ESstation1curve2_temp2 = this.m_ESmirrorstation1curve2;
 
@@ -94,10 +94,11 @@ namespace DorsaRex
                 else
                 {
 
-                    // This puts back the fields, but the ref arguments already hold the result of
-                    // the last step.
+                    // The caller's curves are put back too, as they were before the first step.
                     this.m_ESstation1curve2 = ESstation1curve2_temp1;
                     this.m_ESmirrorstation1curve2 = ESstation1curve2_temp2;
+                    ESstation1curve2 = ESstation1curve2_temp1;
+                    ESmirrorstation1curve2 = ESstation1curve2_temp2;
 
                     return false;
                 }
@@ -134,7 +135,7 @@ namespace DorsaRex
             // The plane normal is +Y, so only the Y of Origin1 fixes the plane.
             Point3d Origin1 = new Point3d(0.0, DistCP2Yaxis - stepsize, DistCP2Zaxis);
             Vector3d vector31 = new Vector3d(0.0, 1.0, 0.0);
-            Point3d interPoint3d = default;
+            Point3d interPoint3d = m_ESstation1curve2.CP2;
 
             Point3d P1 = new Point3d(m_ESstation1curve2.CP1.X, m_ESstation1curve2.CP1.Y, m_ESstation1curve2.CP1.Z);
             // The 100-unit offset only supplies a second point on the line.
@@ -148,7 +149,7 @@ namespace DorsaRex
 
             Point3d Direction1_m1 = new Point3d(Math.Cos(SCangleBw_CP1CP2_mirror * 0.017453292519), Math.Sin(SCangleBw_CP1CP2_mirror * 0.017453292519), 0);
             Point3d Origin1_m1 = new Point3d(0.0, DistCP2Yaxis - stepsize, DistCP2Zaxis);
-            Point3d interPoint3d_m1 = default;
+            Point3d interPoint3d_m1 = m_ESmirrorstation1curve2.CP2;
 
             Point3d P1_m1 = new Point3d(m_ESmirrorstation1curve2.CP1.X, m_ESmirrorstation1curve2.CP1.Y, m_ESmirrorstation1curve2.CP1.Z);
             Point3d P2_m1 = new Point3d(m_ESmirrorstation1curve2.CP1.X + Direction1_m1.X * 100, m_ESmirrorstation1curve2.CP1.Y + Direction1_m1.Y * 100, m_ESmirrorstation1curve2.CP1.Z + Direction1_m1.Z * 100);
@@ -169,7 +170,7 @@ namespace DorsaRex
             Point3d Direction2 = new Point3d(Math.Cos(SCangleBw_CP3CP4 * 0.017453292519), Math.Sin(SCangleBw_CP3CP4 * 0.017453292519), 0);
             Point3d Origin2 = new Point3d(0.0, DistCP3Yaxis + stepsize, DistCP3Zaxis);
             Vector3d vector32 = new Vector3d(0.0, 1.0, 0.0);
-            Point3d interPoint3d1 = default;
+            Point3d interPoint3d1 = m_ESstation1curve2.CP3;
 
             Point3d P3 = new Point3d(m_ESstation1curve2.CP4.X, m_ESstation1curve2.CP4.Y, m_ESstation1curve2.CP4.Z);
             Point3d P4 = new Point3d(m_ESstation1curve2.CP4.X + Direction2.X * 100, m_ESstation1curve2.CP4.Y + Direction2.Y * 100, m_ESstation1curve2.CP4.Z + Direction2.Z * 100);
@@ -183,7 +184,7 @@ namespace DorsaRex
 
             Point3d Direction2_m1 = new Point3d(Math.Cos(SCangleBw_CP3CP4_mirror * 0.017453292519), Math.Sin(SCangleBw_CP3CP4_mirror * 0.017453292519), 0);
             Point3d Origin2_m1 = new Point3d(0.0, DistCP3Yaxis + stepsize, DistCP3Zaxis);
-            Point3d interPoint3d1_m1 = default;
+            Point3d interPoint3d1_m1 = m_ESmirrorstation1curve2.CP3;
 
             Point3d P3_m1 = new Point3d(m_ESmirrorstation1curve2.CP4.X, m_ESmirrorstation1curve2.CP4.Y, m_ESmirrorstation1curve2.CP4.Z);
             Point3d P4_m1 = new Point3d(m_ESmirrorstation1curve2.CP4.X + Direction2_m1.X * 100, m_ESmirrorstation1curve2.CP4.Y + Direction2_m1.Y * 100, m_ESmirrorstation1curve2.CP4.Z + Direction2_m1.Z * 100);

@@ -196,9 +196,8 @@ namespace DorsaRex
 
         /// <summary>
         /// Moves entrance-section control points by amount in Z. Each block handles one
-        /// control-point index across the curves and leaves X and Y untouched. CP1 and CP2 are
-        /// shifted on all sixteen ES curves. The CP3 and CP4 blocks list only the curves written in
-        /// them.
+        /// control-point index across the curves and leaves X and Y untouched. Every block shifts
+        /// all sixteen ES curves.
         /// </summary>
         private void MoveEntranceSection()
         {
@@ -251,6 +250,7 @@ namespace DorsaRex
             m_ESstation1curve1.CP3.Z = m_ESstation1curve1.CP3.Z + m_amount;
             m_ESstation1curve2.CP3.Z = m_ESstation1curve2.CP3.Z + m_amount;
             m_ESFeatureLineThickness.CP3.Z = m_ESFeatureLineThickness.CP3.Z + m_amount;
+            m_ESMirrorFeatureLineThickness.CP3.Z = m_ESMirrorFeatureLineThickness.CP3.Z + m_amount;
             m_ESkeelThickness.CP3.Z = m_ESkeelThickness.CP3.Z + m_amount;
             m_ESmirrorKeelThickness.CP3.Z = m_ESmirrorKeelThickness.CP3.Z + m_amount;
 
@@ -268,6 +268,7 @@ namespace DorsaRex
             m_ESstation1curve1.CP4.Z = m_ESstation1curve1.CP4.Z + m_amount;
             m_ESstation1curve2.CP4.Z = m_ESstation1curve2.CP4.Z + m_amount;
             m_ESFeatureLineThickness.CP4.Z = m_ESFeatureLineThickness.CP4.Z + m_amount;
+            m_ESMirrorFeatureLineThickness.CP4.Z = m_ESMirrorFeatureLineThickness.CP4.Z + m_amount;
             m_ESkeelThickness.CP4.Z = m_ESkeelThickness.CP4.Z + m_amount;
             m_ESmirrorKeelThickness.CP4.Z = m_ESmirrorKeelThickness.CP4.Z + m_amount;
         }

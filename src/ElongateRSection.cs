@@ -276,6 +276,7 @@ namespace DorsaRex
 			m_ESstation1curve1.CP3.Z += m_amount;
 			m_ESstation1curve2.CP3.Z += m_amount;
 			m_ESchineThickness.CP3.Z += m_amount;
+			m_ESmirrorChineThickness.CP3.Z += m_amount;
 			m_ESkeelThickness.CP3.Z += m_amount;
 			m_ESmirrorKeelThickness.CP3.Z += m_amount;
 			m_ESmirrorDeckline.CP4.Z += m_amount;
@@ -290,6 +291,7 @@ namespace DorsaRex
 			m_ESstation1curve1.CP4.Z += m_amount;
 			m_ESstation1curve2.CP4.Z += m_amount;
 			m_ESchineThickness.CP4.Z += m_amount;
+			m_ESmirrorChineThickness.CP4.Z += m_amount;
 			m_ESkeelThickness.CP4.Z += m_amount;
 			m_ESmirrorKeelThickness.CP4.Z += m_amount;
 		}
@@ -343,6 +345,7 @@ namespace DorsaRex
 			m_MSstation1curve1.CP3.Z += m_amount;
 			m_MSstation1curve2.CP3.Z += m_amount;
 			m_MSchineThickness.CP3.Z += m_amount;
+			m_MSmirrorChineThickness.CP3.Z += m_amount;
 			m_MSkeelThickness.CP3.Z += m_amount;
 			m_MSmirrorKeelThickness.CP3.Z += m_amount;
 			m_MSmirrorDeckline.CP4.Z += m_amount;
@@ -357,6 +360,7 @@ namespace DorsaRex
 			m_MSstation1curve1.CP4.Z += m_amount;
 			m_MSstation1curve2.CP4.Z += m_amount;
 			m_MSchineThickness.CP4.Z += m_amount;
+			m_MSmirrorChineThickness.CP4.Z += m_amount;
 			m_MSkeelThickness.CP4.Z += m_amount;
 			m_MSmirrorKeelThickness.CP4.Z += m_amount;
 		}

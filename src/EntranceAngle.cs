@@ -62,9 +62,9 @@ namespace DorsaRex
 			Point3d origin2 = new Point3d(m_ESmirrorDeckline.CP2.X, m_ESmirrorDeckline.CP2.Y, m_ESmirrorDeckline.CP2.Z);
 			Plane plane2 = new Plane(origin2, normal);
 			Point3d start2 = new Point3d(m_ESmirrorDeckline.CP1.X, m_ESmirrorDeckline.CP1.Y, m_ESmirrorDeckline.CP1.Z);
-			// For the mirror side, the whole end X is negated, so the ray heads to the opposite
+			// For the mirror side, the ray's X direction is negated, so it heads to the opposite
 			// side in X while keeping the same Z drop.
-			Point3d end2 = new Point3d(0.0 - (m_ESmirrorDeckline.CP1.X + pointA.X * 100.0), m_ESmirrorDeckline.CP1.Y + pointA.Y * 100.0, m_ESmirrorDeckline.CP1.Z + pointA.Z * 100.0);
+			Point3d end2 = new Point3d(m_ESmirrorDeckline.CP1.X - pointA.X * 100.0, m_ESmirrorDeckline.CP1.Y + pointA.Y * 100.0, m_ESmirrorDeckline.CP1.Z + pointA.Z * 100.0);
 			Point3d p2 = new Point3d();
 			IntersectLinePlane.LinePlaneIntersection(start2, end2, plane2, ref p2);
 			m_ESmirrorDeckline.CP2.X = p2.X;

@@ -40,7 +40,7 @@ namespace DorsaRex
             transformations.Add(Rhino.Geometry.Transform.Rotation(Math.PI / 2, Rhino.Geometry.Vector3d.XAxis, new Point3d()));
             transformations.Add(Rhino.Geometry.Transform.Translation(Rhino.Geometry.Vector3d.ZAxis));
 
-            BoundingBox bb = new BoundingBox();
+            BoundingBox bb = BoundingBox.Empty;
             for (int i = 0; i < curves.Count; i++)
             {
                 for (int j = 0; j < transformations.Count; j++)
@@ -69,35 +69,32 @@ namespace DorsaRex
 
         public static void TransfomPoints(this List<Rhino.Geometry.Point3d> pts, List<Rhino.Geometry.Transform> transformations = null)
         {
-            // Work only happens when no transforms are passed in. A list that is passed in leaves
-            // the method with nothing done.
+            // Without a list, the same three steps as TransfomCurves are used.
             if (transformations == null)
             {
                 transformations = new List<Rhino.Geometry.Transform>();
                 transformations.Add(Rhino.Geometry.Transform.Rotation(-Math.PI / 2, Rhino.Geometry.Vector3d.YAxis, new Point3d()));
                 transformations.Add(Rhino.Geometry.Transform.Rotation(Math.PI / 2, Rhino.Geometry.Vector3d.XAxis, new Point3d()));
                 transformations.Add(Rhino.Geometry.Transform.Translation(Rhino.Geometry.Vector3d.ZAxis));
+            }
 
-
-                // Point3d is a struct, so pt is a copy, and every inner pass starts again from
-                // pts[i]. The points in the list are left where they were.
-                for (int i = 0; i < pts.Count; i++)
+            // Point3d is a struct, so each point is transformed as a copy and written back.
+            for (int i = 0; i < pts.Count; i++)
+            {
+                Point3d pt = pts[i];
+                for (int j = 0; j < transformations.Count; j++)
                 {
-                    Point3d pt = new Point3d();
-                    for (int j = 0; j < transformations.Count; j++)
-                    {
-                        pt = pts[i];
-                        pt.Transform(transformations[j]);
-                    }
+                    pt.Transform(transformations[j]);
                 }
-                var bb = new BoundingBox(pts);
+                pts[i] = pt;
+            }
+            var bb = new BoundingBox(pts);
 
-                for (int i = 0; i < pts.Count; i++)
-                {
-                    // pts[i] returns a copy of the struct, so transforming it does not write back
-                    // into the list.
-                    pts[i].Transform(Rhino.Geometry.Transform.Translation((Vector3d)(-bb.Center)));
-                }
+            for (int i = 0; i < pts.Count; i++)
+            {
+                Point3d pt = pts[i];
+                pt.Transform(Rhino.Geometry.Transform.Translation((Vector3d)(-bb.Center)));
+                pts[i] = pt;
             }
         }
 
@@ -136,7 +133,7 @@ namespace DorsaRex
             }
             // The box covers the originals and the mirrors together, so the pair is centred as one
             // group.
-            BoundingBox bb = new BoundingBox();
+            BoundingBox bb = BoundingBox.Empty;
             foreach (var item in breps)
                 bb.Union(item.GetBoundingBox(true));
 

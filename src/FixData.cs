@@ -2,6 +2,7 @@ using Grasshopper.Kernel;
 using Rhino.Geometry;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.IO;
@@ -50,11 +51,10 @@ namespace DorsaRex
 
             string path = "";
             DA.GetData(0, ref path);
-            // Everything before the first '.' is taken as the stem and the second segment as the
-            // extension, so this assumes exactly one dot in the path. For example "data.csv"
-            // becomes "data_new.csv".
-            string pathNew = path.Split('.').ToList()[0] + "_new.";
-            var ext = path.Split('.').ToList()[1];
+            // "_new" goes between the file name and its extension, if it has one. For example
+            // "data.csv" becomes "data_new.csv".
+            string pathNew = Path.ChangeExtension(path, null) + "_new";
+            var ext = Path.GetExtension(path);
             string newPath = pathNew + ext;
 
 
@@ -140,9 +140,9 @@ namespace DorsaRex
                 for (int j = 0; j < 3; j++)
                 {
                     if (i == CurvePoints.Count - 1 && j == 2)
-                        File.AppendAllText(path, CurvePoints[i][j] + "");
+                        File.AppendAllText(path, CurvePoints[i][j].ToString(CultureInfo.InvariantCulture));
                     else
-                        File.AppendAllText(path, CurvePoints[i][j] + ",");
+                        File.AppendAllText(path, CurvePoints[i][j].ToString(CultureInfo.InvariantCulture) + ",");
                 }
             }
             File.AppendAllText(path, "\n");
@@ -164,7 +164,7 @@ namespace DorsaRex
                 // point, and a trailing partial group is skipped.
                 for (int j = 1; j < x.Length - 2; j += 3)
                 {
-                    pts.Add(new Point3d(Convert.ToDouble(x[j]), Convert.ToDouble(x[j + 1]), Convert.ToDouble(x[j + 2])));
+                    pts.Add(new Point3d(Convert.ToDouble(x[j], CultureInfo.InvariantCulture), Convert.ToDouble(x[j + 1], CultureInfo.InvariantCulture), Convert.ToDouble(x[j + 2], CultureInfo.InvariantCulture)));
                 }
                 CtrlPts.Add(pts);
             }

@@ -49,7 +49,7 @@ namespace DorsaRex
             this.m_MBSmirrorstation1curve1 = MBSmirrorstation1curve1;
             
             double curvature_temp3 = 0.0;
-            // These fields are put back on the no-gain exit.
+            // These curves are put back on the no-gain exit.
             BzrCrv MBSstation1curve1_temp1 = this.m_MBSstation1curve1;
             BzrCrv MBSstation1curve1_temp2 = this.m_MBSmirrorstation1curve1;
 
@@ -94,9 +94,11 @@ namespace DorsaRex
                 if (curvature - curvature_temp3 > 0) curvature_temp3 = curvature;
                 else
                 {
-                    // Only the fields are put back. The ref arguments keep the last step.
+                    // The fields and the caller's curves are put back.
                     this.m_MBSstation1curve1 = MBSstation1curve1_temp1;
                     this.m_MBSmirrorstation1curve1 = MBSstation1curve1_temp2;
+                    MBSstation1curve1 = MBSstation1curve1_temp1;
+                    MBSmirrorstation1curve1 = MBSstation1curve1_temp2;
                     return false;
                 }
             }
@@ -129,7 +131,7 @@ namespace DorsaRex
             Point3d Direction1 = new Point3d(Math.Cos(SCangleBw_CP1CP2 * 0.017453292519), Math.Sin(SCangleBw_CP1CP2 * 0.017453292519), 0);
             Point3d Origin1 = new Point3d(0.0, DistCP2Yaxis - stepsize, DistCP2Zaxis);
             Vector3d vector31 = new Vector3d(0.0, 1.0, 0.0);
-            Point3d interPoint3d = default;
+            Point3d interPoint3d = m_MBSstation1curve1.CP2;
 
             Point3d P1 = new Point3d(m_MBSstation1curve1.CP1.X, m_MBSstation1curve1.CP1.Y, m_MBSstation1curve1.CP1.Z);
             Point3d P2 = new Point3d(m_MBSstation1curve1.CP1.X + Direction1.X * 100, m_MBSstation1curve1.CP1.Y + Direction1.Y * 100, m_MBSstation1curve1.CP1.Z + Direction1.Z * 100);
@@ -142,7 +144,7 @@ namespace DorsaRex
 
             Point3d Direction1_m1 = new Point3d(Math.Cos(SCangleBw_CP1CP2_mirror * 0.017453292519), Math.Sin(SCangleBw_CP1CP2_mirror * 0.017453292519), 0);
             Point3d Origin1_m1 = new Point3d(0.0, DistCP2Yaxis - stepsize, DistCP2Zaxis);
-            Point3d interPoint3d_m1 = default;
+            Point3d interPoint3d_m1 = m_MBSmirrorstation1curve1.CP2;
 
             Point3d P1_m1 = new Point3d(m_MBSmirrorstation1curve1.CP1.X, m_MBSmirrorstation1curve1.CP1.Y, m_MBSmirrorstation1curve1.CP1.Z);
             Point3d P2_m1 = new Point3d(m_MBSmirrorstation1curve1.CP1.X + Direction1_m1.X * 100, m_MBSmirrorstation1curve1.CP1.Y + Direction1_m1.Y * 100, m_MBSmirrorstation1curve1.CP1.Z + Direction1_m1.Z * 100);
@@ -165,7 +167,7 @@ namespace DorsaRex
             // The normal is +Y, so only Y places the plane. X and Z of the origin do not matter.
             Point3d Origin2 = new Point3d(0.0, DistCP3Yaxis + stepsize, DistCP3Zaxis);
             Vector3d vector32 = new Vector3d(0.0, 1.0, 0.0);
-            Point3d interPoint3d1 = default;
+            Point3d interPoint3d1 = m_MBSstation1curve1.CP3;
 
             Point3d P3 = new Point3d(m_MBSstation1curve1.CP4.X, m_MBSstation1curve1.CP4.Y, m_MBSstation1curve1.CP4.Z);
             Point3d P4 = new Point3d(m_MBSstation1curve1.CP4.X + Direction2.X * 100, m_MBSstation1curve1.CP4.Y + Direction2.Y * 100, m_MBSstation1curve1.CP4.Z + Direction2.Z * 100);
@@ -179,7 +181,7 @@ namespace DorsaRex
 
             Point3d Direction2_m1 = new Point3d(Math.Cos(SCangleBw_CP3CP4_mirror * 0.017453292519), Math.Sin(SCangleBw_CP3CP4_mirror * 0.017453292519), 0);
             Point3d Origin2_m1 = new Point3d(0.0, DistCP3Yaxis + stepsize, DistCP3Zaxis);
-            Point3d interPoint3d1_m1 = default;
+            Point3d interPoint3d1_m1 = m_MBSmirrorstation1curve1.CP3;
             
             Point3d P3_m1 = new Point3d(m_MBSmirrorstation1curve1.CP4.X, m_MBSmirrorstation1curve1.CP4.Y, m_MBSmirrorstation1curve1.CP4.Z);
             Point3d P4_m1 = new Point3d(m_MBSmirrorstation1curve1.CP4.X + Direction2_m1.X * 100, m_MBSmirrorstation1curve1.CP4.Y + Direction2_m1.Y * 100, m_MBSmirrorstation1curve1.CP4.Z + Direction2_m1.Z * 100);

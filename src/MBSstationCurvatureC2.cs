@@ -64,8 +64,8 @@ namespace DorsaRex
                 MoveSecondCPs();
                 MoveThirdCPs();
 
-                // The caller's curves are overwritten on every step. They hold the last moved
-                // state even when the method returns false.
+                // The caller's curves are overwritten on every step, and put back when a step
+                // brings no gain.
                 MBSstation1curve2 = m_MBSstation1curve2;
                 MBSmirrorstation1curve2 = m_MBSmirrorstation1curve2;
                 
@@ -85,6 +85,8 @@ namespace DorsaRex
                 {
                     m_MBSstation1curve2 = copyMBSstation;
                     m_MBSmirrorstation1curve2 = copyMBSmirrorstation;                   
+                    MBSstation1curve2 = copyMBSstation;
+                    MBSmirrorstation1curve2 = copyMBSmirrorstation;
                     return false;
                 }
             }
@@ -131,7 +133,7 @@ namespace DorsaRex
             Point3d lp2 = new Point3d((m_MBSstation1curve2.CP1.X + (Point_Co.X) * 100), (m_MBSstation1curve2.CP1.Y + (Point_Co.Y) * 100), (m_MBSstation1curve2.CP1.Z + (Point_Co.Z) * 100));
 
             Plane P = new Plane(PPointDiv2, P_Norm2);
-            Point3d X = new Point3d();           
+            Point3d X = m_MBSstation1curve2.CP2;           
             IntersectLinePlane.LinePlaneIntersection(lp1, lp2, P, ref X);
             m_MBSstation1curve2.CP2.X = X.X;
             m_MBSstation1curve2.CP2.Y = X.Y;
@@ -144,7 +146,7 @@ namespace DorsaRex
             Point3d lp1_mirror = new Point3d(m_MBSmirrorstation1curve2.CP1.X, m_MBSmirrorstation1curve2.CP1.Y, m_MBSmirrorstation1curve2.CP1.Z);
             Point3d lp2_mirror = new Point3d((m_MBSmirrorstation1curve2.CP1.X + (Point_Co_mirror.X) * 100), (m_MBSmirrorstation1curve2.CP1.Y + (Point_Co_mirror.Y) * 100), (m_MBSmirrorstation1curve2.CP1.Z + (Point_Co_mirror.Z) * 100));
             Plane P_mirror = new Plane(PPointDiv2_mirror, P_Norm2);
-            Point3d X_mirror = new Point3d();
+            Point3d X_mirror = m_MBSmirrorstation1curve2.CP2;
             IntersectLinePlane.LinePlaneIntersection(lp1_mirror, lp2_mirror, P_mirror, ref X_mirror);
             m_MBSmirrorstation1curve2.CP2.X = X_mirror.X;
             m_MBSmirrorstation1curve2.CP2.Y = X_mirror.Y;
@@ -163,7 +165,7 @@ namespace DorsaRex
             Point3d lp1 = new Point3d(m_MBSstation1curve2.CP4.X, m_MBSstation1curve2.CP4.Y, m_MBSstation1curve2.CP4.Z);
             Point3d lp2 = new Point3d((m_MBSstation1curve2.CP4.X + (Point_Co.X) * 100), (m_MBSstation1curve2.CP4.Y + (Point_Co.Y) * 100), (m_MBSstation1curve2.CP4.Z + (Point_Co.Z) * 100));
             Plane P = new Plane(PPointDiv2, P_Norm2);
-            Point3d X = new Point3d();
+            Point3d X = m_MBSstation1curve2.CP3;
             IntersectLinePlane.LinePlaneIntersection(lp1, lp2, P, ref X);
             m_MBSstation1curve2.CP3.X = X.X;
             m_MBSstation1curve2.CP3.Y = X.Y;
@@ -174,7 +176,7 @@ namespace DorsaRex
             Point3d lp1_mirror = new Point3d(m_MBSmirrorstation1curve2.CP4.X, m_MBSmirrorstation1curve2.CP4.Y, m_MBSmirrorstation1curve2.CP4.Z);
             Point3d lp2_mirror = new Point3d((m_MBSmirrorstation1curve2.CP4.X + (Point_Co_mirror.X) * 100), (m_MBSmirrorstation1curve2.CP4.Y + (Point_Co_mirror.Y) * 100), (m_MBSmirrorstation1curve2.CP4.Z + (Point_Co_mirror.Z) * 100));
             Plane P_mirror = new Plane(PPointDiv2_mirror, P_Norm2);
-            Point3d X_mirror = new Point3d();
+            Point3d X_mirror = m_MBSmirrorstation1curve2.CP3;
             IntersectLinePlane.LinePlaneIntersection(lp1_mirror, lp2_mirror, P_mirror, ref X_mirror);
             m_MBSmirrorstation1curve2.CP3.X = X_mirror.X;
             m_MBSmirrorstation1curve2.CP3.Y = X_mirror.Y;

@@ -61,8 +61,8 @@ namespace DorsaRex
                 MoveSecondCPs();
                 MoveThirdCPs();
 
-                // The caller's curves are replaced on every step, including the steps just before
-                // a false return.
+                // The caller's curves are replaced on every step, and put back when a step brings
+                // no gain.
                 RSstation1curve1 = m_RSstation1curve1;
                 RSmirrorstation1curve1 = m_RSmirrorstation1curve1;
                 
@@ -80,6 +80,8 @@ namespace DorsaRex
                 {
                     m_RSstation1curve1 = copyRSstation;
                     m_RSmirrorstation1curve1 = copyRSmirrorstation;
+                    RSstation1curve1 = copyRSstation;
+                    RSmirrorstation1curve1 = copyRSmirrorstation;
                     return false;
                 }
             }
@@ -125,7 +127,7 @@ namespace DorsaRex
             Point3d lp2 = new Point3d((m_RSstation1curve1.CP1.X + (Point_Co.X) * 100), (m_RSstation1curve1.CP1.Y + (Point_Co.Y) * 100), (m_RSstation1curve1.CP1.Z + (Point_Co.Z) * 100));
 
             Plane P = new Plane(PPointDiv2, P_Norm2);
-            Point3d X = new Point3d();           
+            Point3d X = m_RSstation1curve1.CP2;           
             IntersectLinePlane.LinePlaneIntersection(lp1, lp2, P, ref X);
             m_RSstation1curve1.CP2.X = X.X;
             m_RSstation1curve1.CP2.Y = X.Y;
@@ -138,7 +140,7 @@ namespace DorsaRex
             Point3d lp1_mirror = new Point3d(m_RSmirrorstation1curve1.CP1.X, m_RSmirrorstation1curve1.CP1.Y, m_RSmirrorstation1curve1.CP1.Z);
             Point3d lp2_mirror = new Point3d((m_RSmirrorstation1curve1.CP1.X + (Point_Co_mirror.X) * 100), (m_RSmirrorstation1curve1.CP1.Y + (Point_Co_mirror.Y) * 100), (m_RSmirrorstation1curve1.CP1.Z + (Point_Co_mirror.Z) * 100));
             Plane P_mirror = new Plane(PPointDiv2_mirror, P_Norm2);
-            Point3d X_mirror = new Point3d();
+            Point3d X_mirror = m_RSmirrorstation1curve1.CP2;
             IntersectLinePlane.LinePlaneIntersection(lp1_mirror, lp2_mirror, P_mirror, ref X_mirror);
             m_RSmirrorstation1curve1.CP2.X = X_mirror.X;
             m_RSmirrorstation1curve1.CP2.Y = X_mirror.Y;
@@ -157,7 +159,7 @@ namespace DorsaRex
             Point3d lp1 = new Point3d(m_RSstation1curve1.CP4.X, m_RSstation1curve1.CP4.Y, m_RSstation1curve1.CP4.Z);
             Point3d lp2 = new Point3d((m_RSstation1curve1.CP4.X + (Point_Co.X) * 100), (m_RSstation1curve1.CP4.Y + (Point_Co.Y) * 100), (m_RSstation1curve1.CP4.Z + (Point_Co.Z) * 100));
             Plane P = new Plane(PPointDiv2, P_Norm2);
-            Point3d X = new Point3d();
+            Point3d X = m_RSstation1curve1.CP3;
             IntersectLinePlane.LinePlaneIntersection(lp1, lp2, P, ref X);
             m_RSstation1curve1.CP3.X = X.X;
             m_RSstation1curve1.CP3.Y = X.Y;
@@ -168,7 +170,7 @@ namespace DorsaRex
             Point3d lp1_mirror = new Point3d(m_RSmirrorstation1curve1.CP4.X, m_RSmirrorstation1curve1.CP4.Y, m_RSmirrorstation1curve1.CP4.Z);
             Point3d lp2_mirror = new Point3d((m_RSmirrorstation1curve1.CP4.X + (Point_Co_mirror.X) * 100), (m_RSmirrorstation1curve1.CP4.Y + (Point_Co_mirror.Y) * 100), (m_RSmirrorstation1curve1.CP4.Z + (Point_Co_mirror.Z) * 100));
             Plane P_mirror = new Plane(PPointDiv2_mirror, P_Norm2);
-            Point3d X_mirror = new Point3d();
+            Point3d X_mirror = m_RSmirrorstation1curve1.CP3;
             IntersectLinePlane.LinePlaneIntersection(lp1_mirror, lp2_mirror, P_mirror, ref X_mirror);
             m_RSmirrorstation1curve1.CP3.X = X_mirror.X;
             m_RSmirrorstation1curve1.CP3.Y = X_mirror.Y;

@@ -2,6 +2,7 @@ using Grasshopper.Kernel;
 using Rhino.Geometry;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Security.Cryptography;
 using System.IO;
@@ -97,7 +98,7 @@ namespace DorsaRex
             DA.GetData(2, ref sampleSize);
             DA.GetData(3, ref genNum);
 
-            if (!gen)
+            if (!gen || sampleSize < 1)
                 return;
 
             TotalPts = ReadControlPointFile(Ftrain, out n);
@@ -131,9 +132,7 @@ namespace DorsaRex
         public static List<Point3d> EnergyMin(List<List<Point3d>> NewModels, List<List<Point3d>> ExistingModels, out int selectedInd)
         {
             selectedInd = 0;
-            // The starting threshold is 2. When no candidate's energy falls below 2, index 0 is
-            // returned even though it was never chosen by energy.
-            double MinEnergy = 2;
+            double MinEnergy = double.MaxValue;
             for (int i = 0; i < NewModels.Count; i++)
             {
                 double Energy = ComputeEnergy(NewModels[i], ExistingModels);
@@ -217,9 +216,9 @@ namespace DorsaRex
                 for (int j = 0; j < 3; j++)
                 {
                     if (i == CurvePoints.Count - 1 && j == 2)
-                        File.AppendAllText(path, CurvePoints[i][j] + "");
+                        File.AppendAllText(path, CurvePoints[i][j].ToString(CultureInfo.InvariantCulture));
                     else
-                        File.AppendAllText(path, CurvePoints[i][j] + ",");
+                        File.AppendAllText(path, CurvePoints[i][j].ToString(CultureInfo.InvariantCulture) + ",");
                 }
             }
             File.AppendAllText(path, "\n");
@@ -247,9 +246,9 @@ namespace DorsaRex
                 // taken by index up to the length of variables, so Parameters needs at least 10
                 // entries.
                 if (j == Parameters.Count - 1)
-                    File.AppendAllText(path, Parameters[j] + "");
+                    File.AppendAllText(path, Parameters[j].ToString(CultureInfo.InvariantCulture));
                 else
-                    File.AppendAllText(path, Parameters[j] + ",");
+                    File.AppendAllText(path, Parameters[j].ToString(CultureInfo.InvariantCulture) + ",");
             }
 
             File.AppendAllText(path, "\n");
@@ -270,7 +269,7 @@ namespace DorsaRex
                 var x = lines[i].Split(new string[] { "," }, StringSplitOptions.None);
                 for (int j = 1; j < x.Length - 2; j += 3)
                 {
-                    pts.Add(new Point3d(Convert.ToDouble(x[j]), Convert.ToDouble(x[j + 1]), Convert.ToDouble(x[j + 2])));
+                    pts.Add(new Point3d(Convert.ToDouble(x[j], CultureInfo.InvariantCulture), Convert.ToDouble(x[j + 1], CultureInfo.InvariantCulture), Convert.ToDouble(x[j + 2], CultureInfo.InvariantCulture)));
                 }
                 CtrlPts.Add(pts);
             }
@@ -293,7 +292,7 @@ namespace DorsaRex
                 // the header layout.
                 for (int j = 1; j < x.Length - 2; j++)
                 {
-                    pts.Add(Convert.ToDouble(x[j]));
+                    pts.Add(Convert.ToDouble(x[j], CultureInfo.InvariantCulture));
                 }
                 CtrlPt.Add(pts);
             }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using DorsaRex;
@@ -30,16 +31,26 @@ namespace DorsaRex.Tests
         private static readonly int[] Pinned = { 0, 4, 5, 6, 7, 37, 39, 40, 59, 60, 57 };
 
         private readonly string m_oldFolder = Environment.CurrentDirectory;
+        private readonly CultureInfo m_oldCulture = CultureInfo.CurrentCulture;
         private readonly string m_folder = Path.Combine(Path.GetTempPath(), "DorsaRexTests" + Guid.NewGuid().ToString("N"));
 
+        /// <summary>
+        /// The jobs run under a culture that writes 1.5 as "1,5", as on many machines; their files
+        /// must not change with it.
+        /// </summary>
         public JobTests()
         {
             Directory.CreateDirectory(Path.Combine(m_folder, "C:", "MYModels"));
             Environment.CurrentDirectory = m_folder;
+            CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            comma.NumberFormat.NumberGroupSeparator = ".";
+            CultureInfo.CurrentCulture = comma;
         }
 
         public void Dispose()
         {
+            CultureInfo.CurrentCulture = m_oldCulture;
             Environment.CurrentDirectory = m_oldFolder;
             Directory.Delete(m_folder, true);
         }
@@ -56,7 +67,7 @@ namespace DorsaRex.Tests
             {
                 GH_Param input = component.Inputs.First(p => p.Name == name || p.NickName == name);
                 if (value is string text && input.Access == GH_ParamAccess.list)
-                    input.Values.AddRange(text.Split(';').Select(v => (object)double.Parse(v)));
+                    input.Values.AddRange(text.Split(';').Select(v => (object)double.Parse(v, CultureInfo.InvariantCulture)));
                 else if (value is IEnumerable list && !(value is string))
                     input.Values.AddRange(list.Cast<object>());
                 else
@@ -76,14 +87,14 @@ namespace DorsaRex.Tests
         /// </summary>
         private static List<Point3d> Points(string row)
         {
-            double[] fields = row.Split(',').Skip(1).Select(double.Parse).ToArray();
+            double[] fields = row.Split(',').Skip(1).Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToArray();
             return Enumerable.Range(0, fields.Length / 3).Select(i => new Point3d(fields[3 * i], fields[3 * i + 1], fields[3 * i + 2])).ToList();
         }
 
         [Fact]
-        public void DorsaRexWithoutParamsBuildsTheBaseHull()
+        public void DorsaRexWithoutInputsBuildsTheBaseHull()
         {
-            DorsaRexComponent dorsaRex = Solve(new DorsaRexComponent(), ("MaxDataSize", 1));
+            DorsaRexComponent dorsaRex = Solve(new DorsaRexComponent());
 
             Assert.Empty(dorsaRex.RuntimeMessages);
             Assert.Equal(62, Output<Point3d>(dorsaRex, 0).Count);
@@ -142,27 +153,16 @@ namespace DorsaRex.Tests
         }
 
         [Fact]
-        public void DorsaRexWithoutMaxDataSizeIsNotSolved()
-        {
-            DorsaRexComponent dorsaRex = Solve(new DorsaRexComponent());
-
-            KeyValuePair<GH_RuntimeMessageLevel, string> message = Assert.Single(dorsaRex.RuntimeMessages);
-            Assert.Equal(GH_RuntimeMessageLevel.Warning, message.Key);
-            Assert.Contains("Max Size", message.Value);
-            Assert.All(dorsaRex.Outputs, o => Assert.Empty(o.Values));
-        }
-
-        [Fact]
         public void FixDataMovesTheBowlinePointsToTheFront()
         {
             List<string> rows = new List<string> { "Model#,Output" };
             for (int r = 1; r <= 2; r++)
                 rows.Add(r + "," + string.Join(",", Enumerable.Range(0, 62).Select(k => (100 * r + k) + "," + (-k) + ",0.5")));
-            File.WriteAllLines("C://MYModels//cp.csv", rows);
+            File.WriteAllLines("C://MYModels//cp.v2.csv", rows);
 
-            Solve(new FixData(), ("Path", "C://MYModels//cp.csv"));
+            Solve(new FixData(), ("Path", "C://MYModels//cp.v2.csv"));
 
-            string[] fixedRows = File.ReadAllLines("C://MYModels//cp_new.csv");
+            string[] fixedRows = File.ReadAllLines("C://MYModels//cp.v2_new.csv");
             Assert.Equal(3, fixedRows.Length);
             for (int r = 1; r <= 2; r++)
             {

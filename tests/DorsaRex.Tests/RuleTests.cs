@@ -20,17 +20,18 @@ namespace DorsaRex.Tests
         }
 
         [Fact]
-        public void EnergyMinPicksTheFarthestCandidateBelowTheThresholdElseIndexZero()
+        public void EnergyMinPicksTheCandidateFarthestFromAllStoredModels()
         {
-            List<List<Point3d>> existing = Models(0);
+            // Energies summed over the models at 0 and 10: 1 + 1/81 at 1, 1/25 + 1/25 at 5. The
+            // model at 10 alone would pick 1.
+            DorsaRexComponent.EnergyMin(Models(1, 5), Models(0, 10), null, out int selected);
+            Assert.Equal(1, selected);
 
-            // Energies 4, 1 and 0.25: the last is lowest.
-            DorsaRexComponent.EnergyMin(Models(0.5, 1, 2), existing, null, out int selected);
-            Assert.Equal(2, selected);
-
-            // Energies 100 and 4: none is below 2.
-            DorsaRexComponent.EnergyMin(Models(0.1, 0.5), existing, null, out selected);
-            Assert.Equal(0, selected);
+            // Energies 100 and 4: both candidates are close, and the farther still wins.
+            DorsaRexComponent.EnergyMin(Models(0.1, 0.5), Models(0), null, out selected);
+            Assert.Equal(1, selected);
+            inFeasibleMy.EnergyMin(Models(0.1, 0.5), Models(0), out selected);
+            Assert.Equal(1, selected);
         }
 
         [Fact]
@@ -134,6 +135,57 @@ namespace DorsaRex.Tests
         }
 
         [Fact]
+        public void TransfomPointsTurnsThePointsAndCentresThem()
+        {
+            List<Point3d> pts = new List<Point3d> { new Point3d(0, 0, 0), new Point3d(2, 0, 0) };
+            pts.TransfomPoints();
+            Assert.True(pts[0].EpsilonEquals(new Point3d(0, 1, 0), 1e-9) && pts[1].EpsilonEquals(new Point3d(0, -1, 0), 1e-9), pts[0] + " " + pts[1]);
+
+            pts = new List<Point3d> { new Point3d(0, 0, 0), new Point3d(2, 0, 0) };
+            pts.TransfomPoints(new List<Transform> { Transform.Scale(Point3d.Origin, 3) });
+            Assert.Equal(new[] { new Point3d(-3, 0, 0), new Point3d(3, 0, 0) }, pts);
+        }
+
+        [Fact]
+        public void EntranceAngleTurnsBothDeckLinesAlike()
+        {
+            BzrCrv deck = new BzrCrv { CP1 = new Point3d(0.5, 0, 20), CP2 = new Point3d(1.25, 0, 17.835), CP3 = new Point3d(3, 0, 14.5), CP4 = new Point3d(3, 0, 12) };
+            BzrCrv mirror = My.CreateMirrorCur(deck, new BzrCrv());
+
+            new EntranceAngle(40).applyEntranceAngle(ref deck, ref mirror, My.SetCurve(deck));
+
+            Assert.True(mirror.CP2.EpsilonEquals(My.CreateMirrorCur(deck, new BzrCrv()).CP2, 1e-9), mirror.CP2 + " " + deck.CP2);
+        }
+
+        /// <summary>
+        /// A radius that the curvature controls cannot reach: each stops, returns false and gives
+        /// the curves back as they came.
+        /// </summary>
+        [Fact]
+        public void CurvatureControlsGiveTheCurvesBackWhenTheRadiusIsOutOfReach()
+        {
+            BzrCrv upper = new BzrCrv { CP1 = new Point3d(3, 0, 12), CP2 = new Point3d(3.05, -0.7, 12), CP3 = new Point3d(2.8, -1.5, 12), CP4 = new Point3d(2.6, -2, 12) };
+            BzrCrv lower = new BzrCrv { CP1 = new Point3d(2.6, -2, 12), CP2 = new Point3d(2.2, -2.6, 12), CP3 = new Point3d(0.9, -3.2, 12), CP4 = new Point3d(0, -3.3, 12) };
+            BzrCrv keel = new BzrCrv { CP1 = new Point3d(0, -2, 18.322), CP2 = new Point3d(0, -3, 17.49), CP3 = new Point3d(0, -3.3, 14.5), CP4 = new Point3d(0, -3.3, 12) };
+            BzrCrv[] curves = { upper, lower, My.CreateMirrorCur(upper, new BzrCrv()), My.CreateMirrorCur(lower, new BzrCrv()), keel, keel, keel };
+            BzrCrv[] c = (BzrCrv[])curves.Clone();
+            Func<BzrCrv, double> radius = curve => My.computeMinRadius(My.SetCurve(curve));
+
+            bool[] results = null;
+            bool done = System.Threading.Tasks.Task.Run(() => results = new[]
+            {
+                new ESKeelLineCurvature(1000).ApplyCurvature(ref c[4], ref c[5], ref c[6], radius(keel)),
+                new ESstationCurvatureC1(1000).ApplyCurS1C1(ref c[0], ref c[1], ref c[2], ref c[3], radius(upper)),
+                new ESstationCurvatureC2(1000).ApplyCurS1C2(ref c[1], ref c[3], radius(lower)),
+                new RSstationCurvatureC1(1000).ApplyCurS3C1(ref c[0], ref c[2], radius(upper))
+            }).Wait(TimeSpan.FromSeconds(60));
+
+            Assert.True(done);
+            Assert.Equal(new[] { false, false, false, false }, results);
+            Assert.Equal(curves, c);
+        }
+
+        [Fact]
         public void SaveObjAndLoadObjRoundTripThePool()
         {
             string path = Path.GetTempFileName();
@@ -174,11 +226,22 @@ namespace DorsaRex.Tests
             List<int> sizes = null;
             List<Brep> breps = null;
 
-            new DisplacementHull(values, flags).RunMyCode(ref p, ref sizes, ref breps, false);
+            DisplacementHull hull = new DisplacementHull(values, flags);
+            hull.RunMyCode(ref p, ref sizes, ref breps, false);
 
             Assert.True(p[point].EpsilonEquals(new Point3d(x, y, z), 1e-5), p[point] + " is not " + new Point3d(x, y, z));
             Assert.All(JobTests.Groups, g => Assert.All(g, k => Assert.True(p[k].EpsilonEquals(p[g[0]], 1e-9))));
             Assert.All(p, pt => Assert.True(pt.IsValid && pt != Point3d.Origin));
+            // Every mirror curve stays the reflection of its own curve in X = 0.
+            BindingFlags fields = BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.IgnoreCase;
+            foreach (FieldInfo mirror in typeof(DisplacementHull).GetFields(fields).Where(f => f.Name.ToLower().Contains("mirror")))
+            {
+                BzrCrv side = (BzrCrv)typeof(DisplacementHull).GetField(mirror.Name.Replace("mirror", "").Replace("Mirror", ""), fields).GetValue(hull);
+                BzrCrv expected = My.CreateMirrorCur(side, new BzrCrv());
+                BzrCrv actual = (BzrCrv)mirror.GetValue(hull);
+                Assert.True(new[] { expected.CP1, expected.CP2, expected.CP3, expected.CP4 }.Zip(new[] { actual.CP1, actual.CP2, actual.CP3, actual.CP4 },
+                    (e, a) => e.EpsilonEquals(a, 1e-6)).All(equal => equal), mirror.Name);
+            }
         }
     }
 }
