@@ -82,20 +82,20 @@ namespace DorsaRex
         /// </summary>
         private List<Point3d> ChangeOrder(List<Point3d> Pts)
         {
-            var RoundhousePt = new List<Point3d>(Pts);
+            var remainingPts = new List<Point3d>(Pts);
             var swap = new List<Point3d>();
             var newPTs = new List<Point3d>();
             for (int i = 20; i < 21 + 1; i++)
             {
                 swap.Add(Pts[i]);
             }
-            RoundhousePt.RemoveRange(20, 2);
+            remainingPts.RemoveRange(20, 2);
             for (int i = 0; i < Pts.Count; i++)
             {
                 if (i < 2)
                     newPTs.Add(swap[i]);
                 else
-                    newPTs.Add(RoundhousePt[i - 2]);
+                    newPTs.Add(remainingPts[i - 2]);
             }
 
             return newPTs;
