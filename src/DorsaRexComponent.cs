@@ -518,22 +518,22 @@ namespace DorsaRex
         public static void SaveObj(List<List<double>> hyperparams, string path)
         {
             File.Delete(path);
-            var bf = new DataContractSerializer(typeof(List<List<double>>));
+            var serializer = new DataContractSerializer(typeof(List<List<double>>));
             using (FileStream fs = new FileStream(path, FileMode.Create,
                                           FileAccess.Write))
             {
-                bf.WriteObject(fs, hyperparams);
+                serializer.WriteObject(fs, hyperparams);
             }
         }
 
         public static List<List<double>> LoadObj(string path)
         {
-            var foo = new DataContractSerializer(typeof(List<List<double>>));
+            var serializer = new DataContractSerializer(typeof(List<List<double>>));
             using (FileStream fs = new FileStream(path, FileMode.Open,
                                           FileAccess.Read))
             {
                 // Deserialize the object and cast it to your List
-                List<List<double>> list = (List<List<double>>)foo.ReadObject(fs);
+                List<List<double>> list = (List<List<double>>)serializer.ReadObject(fs);
 
                 return list;
             }
@@ -894,7 +894,7 @@ namespace DorsaRex
                 if (level == 0)
                 {
                     for (int j = 0; j < division + 1; j++)
-                        dividedList.Add(LB[i] + (double)(frac * j) / division);
+                        dividedList.Add(LB[i] + frac * j / division);
                 }
                 else
                 {
