@@ -112,15 +112,15 @@ namespace DorsaRex
             while (n < genNum)
             {
                 List<List<Point3d>> iFmodels1 = new List<List<Point3d>>();
-                List<Point3d> EnegryMinModel = new List<Point3d>();
+                List<Point3d> EnergyMinModel = new List<Point3d>();
                 int selectIdx = 0;
                 iFmodels1 = Generator(rand, p, repetedIdx, LB, UB, sampleSize);
 
                 // Out of sampleSize candidates, the one that sits farthest from every existing
                 // model is kept and then joins the reference set, so later picks also avoid it.
-                EnegryMinModel = EnergyMin(iFmodels1, fmodels, out selectIdx);
-                WriteControlPointFile(iFtrain, EnegryMinModel);
-                fmodels.Add(EnegryMinModel);
+                EnergyMinModel = EnergyMin(iFmodels1, fmodels, out selectIdx);
+                WriteControlPointFile(iFtrain, EnergyMinModel);
+                fmodels.Add(EnergyMinModel);
                 n++;
 
 
@@ -145,34 +145,33 @@ namespace DorsaRex
 
             return NewModels[selectedInd];
         }
-        public static double ComputeEnergy(List<Point3d> VoxIndex0, List<List<Point3d>> ExistingVoxInds)
+        public static double ComputeEnergy(List<Point3d> SelectedModel, List<List<Point3d>> ExistingModels)
         {
-            double ToatalEnergy = 0;
-            for (int i = 0; i < ExistingVoxInds.Count; i++)
+            double TotalEnergy = 0;
+            for (int i = 0; i < ExistingModels.Count; i++)
             {
-                var energ = ShapeDistance(VoxIndex0, ExistingVoxInds[i]);
+                var energ = ShapeDistance(SelectedModel, ExistingModels[i]);
 
                 // The inverse of the squared distance grows sharply near an existing model. A
                 // candidate identical to a model gives 1/0, which is infinity, so it is never
                 // picked.
                 energ = 1 / energ;
-                ToatalEnergy += energ;
+                TotalEnergy += energ;
             }
-            return ToatalEnergy;
+            return TotalEnergy;
         }
 
-        public static double ShapeDistance(List<Point3d> VoxIndex0, List<Point3d> VoxIndex1)
+        public static double ShapeDistance(List<Point3d> SelectedModel, List<Point3d> ExistingModel)
         {
             double sum = 0;
             // The loop runs over the length of the second list, so the first list must have at
             // least that many points, compared index by index.
-            for (int i = 0; i < VoxIndex1.Count; i++)
+            for (int i = 0; i < ExistingModel.Count; i++)
             {
-                var pwd = Math.Pow(VoxIndex0[i].DistanceTo(VoxIndex1[i]), 2);
-                sum += pwd;
+                var squaredDistance = Math.Pow(SelectedModel[i].DistanceTo(ExistingModel[i]), 2);
+                sum += squaredDistance;
             }
-            var E = sum;
-            return E;
+            return sum;
 
         }
 
@@ -301,7 +300,7 @@ namespace DorsaRex
         }
         private List<List<Point3d>> Generator(Random rand, List<Point3d> FeatureVector, List<List<int>> repetedidx, Point3d LB, Point3d UB, int sample_size)
         {
-            List<List<Point3d>> VoxIndX_gen = new List<List<Point3d>>();
+            List<List<Point3d>> generatedModels = new List<List<Point3d>>();
             for (int i = 0; i < sample_size; i++)
             {
                 // Slots not listed in repetedidx are left as the default point at the origin.
@@ -333,14 +332,14 @@ namespace DorsaRex
 
                     }
                 }
-                VoxIndX_gen.Add(pointMat.ToList());
+                generatedModels.Add(pointMat.ToList());
             }
 
 
 
 
 
-            return VoxIndX_gen;
+            return generatedModels;
         }
 
         /// <summary>
