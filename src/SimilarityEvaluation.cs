@@ -201,14 +201,14 @@ namespace DorsaRex
         }
 
         //SetCurve (with the four CPs of the line) 
-        private NurbsCurve SetCurve(BzrCrv CUVRE)
+        private NurbsCurve SetCurve(BzrCrv curve)
         {
             // Control points are packed flat as x,y,z triples in CP1..CP4 order. A cubic curve
             // with these four points is one Bezier span.
-            double[] Points = { CUVRE.CP1.X, CUVRE.CP1.Y, CUVRE.CP1.Z,
-                            CUVRE.CP2.X, CUVRE.CP2.Y, CUVRE.CP2.Z,
-                            CUVRE.CP3.X, CUVRE.CP3.Y, CUVRE.CP3.Z,
-                            CUVRE.CP4.X, CUVRE.CP4.Y, CUVRE.CP4.Z};
+            double[] Points = { curve.CP1.X, curve.CP1.Y, curve.CP1.Z,
+                            curve.CP2.X, curve.CP2.Y, curve.CP2.Z,
+                            curve.CP3.X, curve.CP3.Y, curve.CP3.Z,
+                            curve.CP4.X, curve.CP4.Y, curve.CP4.Z};
 
             NurbsCurve Setcurve = Extensions.NurbsCurve(My.ConvertP3d(Points), 3, false); //Get the position of Cps.
             return Setcurve;
@@ -218,7 +218,7 @@ namespace DorsaRex
         {
             // Curvature is sampled every 0.05 of the parameter k. This assumes both curves have a
             // domain of 0..1.
-            double OLD = 0.05;
+            double step = 0.05;
             double a;
             double b;
             double n = 0.0;
@@ -237,7 +237,7 @@ namespace DorsaRex
                 d = a * a + d;
                 e = b * b + e;
 
-                k = k + OLD;
+                k = k + step;
             }
             // This is cosine similarity of the two curvature-magnitude vectors. 1 means the
             // profiles are proportional. If either curve has zero curvature everywhere, the result
