@@ -157,37 +157,37 @@ namespace DorsaRex
 			MoveMiddleSection();
 			// The evaluator is built from the rear deck line before CP1 is shifted, so it is built
 			// from the curve's unmodified shape.
-			SimilarityEvaluation similarityEvaluation = new SimilarityEvaluation(m_RSdeckLine, DL_InpCurve);
+			SimilarityEvaluation SE_rsDeckline = new SimilarityEvaluation(m_RSdeckLine, DL_InpCurve);
 			// Only the forward end moves. CP4 keeps its Z, so the rear curve stretches by m_amount
 			// instead of translating. For example, CP1.Z 10 to CP4.Z 0 with amount 2 gives a span
 			// from 12 to 0.
 			m_RSdeckLine.CP1.Z += m_amount;
 			// The new CP1.Z and the fixed CP4.Z are passed as bounds. The inner control points are
 			// optimized along Z toward the input deck curve with parameter 15.0.
-			RSdeckLine = similarityEvaluation.OptimizeInnerCPofCurve(m_RSdeckLine, m_RSdeckLine.CP1.Z, m_RSdeckLine.CP4.Z, 15.0, "Z");
+			RSdeckLine = SE_rsDeckline.OptimizeInnerCPofCurve(m_RSdeckLine, m_RSdeckLine.CP1.Z, m_RSdeckLine.CP4.Z, 15.0, "Z");
 			// The mirror side is rebuilt from the refitted curve rather than shifted separately,
 			// so both sides stay symmetric.
 			RSmirrordeckline = My.CreateMirrorCur(RSdeckLine, RSmirrordeckline);
 			// Same stretch-and-refit sequence as the deck line, fitted to the outer chine input
 			// curve.
-			SimilarityEvaluation similarityEvaluation2 = new SimilarityEvaluation(m_RSoutChineLine, OCL_InpCurve);
+			SimilarityEvaluation SE_rsOutChineLine = new SimilarityEvaluation(m_RSoutChineLine, OCL_InpCurve);
 			m_RSoutChineLine.CP1.Z += m_amount;
-			RSoutChineLine = similarityEvaluation2.OptimizeInnerCPofCurve(m_RSoutChineLine, m_RSoutChineLine.CP1.Z, m_RSoutChineLine.CP4.Z, 15.0, "Z");
+			RSoutChineLine = SE_rsOutChineLine.OptimizeInnerCPofCurve(m_RSoutChineLine, m_RSoutChineLine.CP1.Z, m_RSoutChineLine.CP4.Z, 15.0, "Z");
 			RSmirrorOutChineLine = My.CreateMirrorCur(RSoutChineLine, RSmirrorOutChineLine);
 			// Same sequence for the inner chine, fitted to its own input curve.
-			SimilarityEvaluation similarityEvaluation3 = new SimilarityEvaluation(m_RSinnChineLine, ICL_InpCurve);
+			SimilarityEvaluation SE_rsInnChineLine = new SimilarityEvaluation(m_RSinnChineLine, ICL_InpCurve);
 			m_RSinnChineLine.CP1.Z += m_amount;
-			RSinnChineLine = similarityEvaluation3.OptimizeInnerCPofCurve(m_RSinnChineLine, m_RSinnChineLine.CP1.Z, m_RSinnChineLine.CP4.Z, 15.0, "Z");
+			RSinnChineLine = SE_rsInnChineLine.OptimizeInnerCPofCurve(m_RSinnChineLine, m_RSinnChineLine.CP1.Z, m_RSinnChineLine.CP4.Z, 15.0, "Z");
 			RSmirrorInnChineLine = My.CreateMirrorCur(RSinnChineLine, RSmirrorInnChineLine);
 			// Same sequence for the keel line.
-			SimilarityEvaluation similarityEvaluation4 = new SimilarityEvaluation(m_RSkeelLine, KL_InpCurve);
+			SimilarityEvaluation SE_rsKeelLine = new SimilarityEvaluation(m_RSkeelLine, KL_InpCurve);
 			m_RSkeelLine.CP1.Z += m_amount;
-			RSkeelLine = similarityEvaluation4.OptimizeInnerCPofCurve(m_RSkeelLine, m_RSkeelLine.CP1.Z, m_RSkeelLine.CP4.Z, 15.0, "Z");
+			RSkeelLine = SE_rsKeelLine.OptimizeInnerCPofCurve(m_RSkeelLine, m_RSkeelLine.CP1.Z, m_RSkeelLine.CP4.Z, 15.0, "Z");
 			// Same sequence for the keel thickness curve, fitted to its input curve, then
 			// mirrored.
-			SimilarityEvaluation similarityEvaluation5 = new SimilarityEvaluation(m_RSkeelThickness, KT_InpCurve);
+			SimilarityEvaluation SE_rsKeelThickness = new SimilarityEvaluation(m_RSkeelThickness, KT_InpCurve);
 			m_RSkeelThickness.CP1.Z += m_amount;
-			RSkeelThickness = similarityEvaluation5.OptimizeInnerCPofCurve(m_RSkeelThickness, m_RSkeelThickness.CP1.Z, m_RSkeelThickness.CP4.Z, 15.0, "Z");
+			RSkeelThickness = SE_rsKeelThickness.OptimizeInnerCPofCurve(m_RSkeelThickness, m_RSkeelThickness.CP1.Z, m_RSkeelThickness.CP4.Z, 15.0, "Z");
 			RSmirrorKeelThickness = My.CreateMirrorCur(RSkeelThickness, RSmirrorKeelThickness);
 			// The entrance and middle section curves were shifted in the fields and are copied
 			// back to the caller's references here.
