@@ -50,26 +50,26 @@ namespace DorsaRex
 			// Unit direction in the XZ plane from an angle in degrees, with 0.017453292519
 			// converting degrees to radians. At 0° it points along -Z; at 30° it is (0.5, 0,
 			// -0.866).
-			Point3d pointA = new Point3d(Math.Sin(m_amount * 0.017453292519), 0.0, 0.0 - Math.Cos(m_amount * 0.017453292519));
+			Point3d direction = new Point3d(Math.Sin(m_amount * 0.017453292519), 0.0, -Math.Cos(m_amount * 0.017453292519));
 			// The ray is 100 units long. For example, with CP1.X 0, CP2.X 5 and 30°, the hit is at
 			// fraction 0.1, so CP2.Z = CP1.Z - 8.66.
-			Point3d end = new Point3d(m_ESdeckLine.CP1.X + pointA.X * 100.0, m_ESdeckLine.CP1.Y + pointA.Y * 100.0, m_ESdeckLine.CP1.Z + pointA.Z * 100.0);
-			Point3d p = new Point3d();
-			IntersectLinePlane.LinePlaneIntersection(start, end, plane, ref p);
-			m_ESdeckLine.CP2.X = p.X;
-			m_ESdeckLine.CP2.Y = p.Y;
-			m_ESdeckLine.CP2.Z = p.Z;
-			Point3d origin2 = new Point3d(m_ESmirrorDeckline.CP2.X, m_ESmirrorDeckline.CP2.Y, m_ESmirrorDeckline.CP2.Z);
-			Plane plane2 = new Plane(origin2, normal);
-			Point3d start2 = new Point3d(m_ESmirrorDeckline.CP1.X, m_ESmirrorDeckline.CP1.Y, m_ESmirrorDeckline.CP1.Z);
+			Point3d end = new Point3d(m_ESdeckLine.CP1.X + direction.X * 100.0, m_ESdeckLine.CP1.Y + direction.Y * 100.0, m_ESdeckLine.CP1.Z + direction.Z * 100.0);
+			Point3d hit = new Point3d();
+			IntersectLinePlane.LinePlaneIntersection(start, end, plane, ref hit);
+			m_ESdeckLine.CP2.X = hit.X;
+			m_ESdeckLine.CP2.Y = hit.Y;
+			m_ESdeckLine.CP2.Z = hit.Z;
+			Point3d mirrorOrigin = new Point3d(m_ESmirrorDeckline.CP2.X, m_ESmirrorDeckline.CP2.Y, m_ESmirrorDeckline.CP2.Z);
+			Plane mirrorPlane = new Plane(mirrorOrigin, normal);
+			Point3d mirrorStart = new Point3d(m_ESmirrorDeckline.CP1.X, m_ESmirrorDeckline.CP1.Y, m_ESmirrorDeckline.CP1.Z);
 			// For the mirror side, the ray's X direction is negated, so it heads to the opposite
 			// side in X while keeping the same Z drop.
-			Point3d end2 = new Point3d(m_ESmirrorDeckline.CP1.X - pointA.X * 100.0, m_ESmirrorDeckline.CP1.Y + pointA.Y * 100.0, m_ESmirrorDeckline.CP1.Z + pointA.Z * 100.0);
-			Point3d p2 = new Point3d();
-			IntersectLinePlane.LinePlaneIntersection(start2, end2, plane2, ref p2);
-			m_ESmirrorDeckline.CP2.X = p2.X;
-			m_ESmirrorDeckline.CP2.Y = p2.Y;
-			m_ESmirrorDeckline.CP2.Z = p2.Z;
+			Point3d mirrorEnd = new Point3d(m_ESmirrorDeckline.CP1.X - direction.X * 100.0, m_ESmirrorDeckline.CP1.Y + direction.Y * 100.0, m_ESmirrorDeckline.CP1.Z + direction.Z * 100.0);
+			Point3d mirrorHit = new Point3d();
+			IntersectLinePlane.LinePlaneIntersection(mirrorStart, mirrorEnd, mirrorPlane, ref mirrorHit);
+			m_ESmirrorDeckline.CP2.X = mirrorHit.X;
+			m_ESmirrorDeckline.CP2.Y = mirrorHit.Y;
+			m_ESmirrorDeckline.CP2.Z = mirrorHit.Z;
 		}
 	}
 }
