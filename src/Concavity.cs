@@ -15,12 +15,8 @@ namespace DorsaRex
         /// </summary>
         public static bool concavity(ref BzrCrv ESstation1curve1, ref BzrCrv ESmirrorstation1curve1)
         {
-            BzrCrv out_cur;
-            out_cur = new BzrCrv();
-            BzrCrv out_curMS;
-            out_curMS = new BzrCrv();
-            out_cur = ESstation1curve1;
-            out_curMS = ESmirrorstation1curve1;
+            BzrCrv out_cur = ESstation1curve1;
+            BzrCrv out_curMS = ESmirrorstation1curve1;
             My.MoveCPs(ref out_cur, ref out_curMS);
             ESstation1curve1 = out_cur;
             ESmirrorstation1curve1 = out_curMS;
@@ -43,13 +39,8 @@ namespace DorsaRex
 
         public static bool apply(ref BzrCrv ESstation1curve1, ref BzrCrv ESmirrorstation1curve1)
         {
-            BzrCrv out_cur;
-            out_cur = new BzrCrv();
-            BzrCrv out_curMS;
-            out_curMS = new BzrCrv();
-
-            out_cur = ESstation1curve1;
-            out_curMS = ESmirrorstation1curve1;
+            BzrCrv out_cur = ESstation1curve1;
+            BzrCrv out_curMS = ESmirrorstation1curve1;
 
             My.MoveCPs(ref out_cur, ref out_curMS);
 
