@@ -307,9 +307,9 @@ namespace DorsaRex
                 var pointMat = new Point3d[FeatureVector.Count];
                 for (int j = 0; j < repetedidx.Count; j++)
                 {
-                    var ov = RandomExtensions.RandomPt(rand, LB, UB);
+                    var offset = RandomExtensions.RandomPt(rand, LB, UB);
                     List<int> exc = new List<int> { 0, 4, 5, 6, 7, 37, 39, 40, 59, 60, 57 };
-                    var FVector = FeatureVector[repetedidx[j][0]] + ov;
+                    var FVector = FeatureVector[repetedidx[j][0]] + offset;
 
                     // X is clamped to 0 or above and Y to 0 or below, keeping every point in one
                     // quadrant of the half hull.
